@@ -38,7 +38,7 @@ namespace ObjServer.code.utils
             portToAdd.Name = name;
             portToAdd.Port = port;
             portToAdd.Protocol = ipProto;
-            portToAdd.Scope = NetFwTypeLib.NET_FW_SCOPE_.NET_FW_SCOPE_LOCAL_SUBNET;
+            portToAdd.Scope = scope;
             if (portToAdd.Scope == NetFwTypeLib.NET_FW_SCOPE_.NET_FW_SCOPE_CUSTOM)
             {
                 portToAdd.RemoteAddresses = remoteAddresses.Replace(" ", "");
@@ -55,9 +55,7 @@ namespace ObjServer.code.utils
         public static void DeletePortsUseFirewall(int port, string protocol)
         {
             NetFwTypeLib.INetFwMgr fwMgr = (NetFwTypeLib.INetFwMgr)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwMgr"));
-            // This comparison is case-sensitive, unlike the one in AllowPortsUseFirewall, so "tcp"
-            // removes the UDP entry for the port.
-            if (protocol == "TCP")
+            if (protocol.ToUpper() == "TCP")
             {
                 fwMgr.LocalPolicy.CurrentProfile.GloballyOpenPorts.Remove(port, NetFwTypeLib.NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_TCP);
             }

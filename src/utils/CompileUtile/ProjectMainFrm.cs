@@ -125,6 +125,7 @@ namespace ObjServer.code.utils.CompileUtile
             string filepath = "";
 
             string cgenfile = findFileToSuffixName(cgenfilePath, "cgen").ToString();
+            TCE.HexName = Path.GetFileNameWithoutExtension(cgenfile);
             string appPath = Application.StartupPath;
             string logPath = cgenfilePath+"\\log.txt";
             if (File.Exists(logPath)) File.Delete(logPath);

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using ObjServer.code.utils.CompileUtile;
 using ObjServer.code.utils.TaskPool;
 using ObjServer.server;
-using SignalUtil;
+using static ObjServer.code.utils.SignalUtil;
 
 namespace ObjServer.code.utils.TaskPool
 {

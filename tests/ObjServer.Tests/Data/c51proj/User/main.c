@@ -1,0 +1,2 @@
+void util(void);
+void main(void) { util(); }

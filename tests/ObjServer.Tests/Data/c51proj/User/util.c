@@ -1,0 +1,2 @@
+void util(void) {}
+#warning unused helper
