@@ -1,0 +1,2 @@
+    AREA RESET, DATA, READONLY
+    END
