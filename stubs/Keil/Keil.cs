@@ -21,6 +21,8 @@ namespace Keil
     public class Program
     {
         private const string NL = "\r\n";
+        /*重定向：1> "f"、> "f"、2> "f"、1>&2*/
+        private const string Redirect = @"(?<=^|\s)([12]?)>\s*(&2|""[^""]*""|\S+)";
 
         public static int Main(string[] args)
         {
@@ -28,8 +30,8 @@ namespace Keil
             switch (name)
             {
                 case "cmd": return RunCmd();
-                case "c51": return CompileC51(args, "C51 COMPILATION COMPLETE.  {0} WARNING(S),  {1} ERROR(S)", "SRC");
-                case "a51": return CompileC51(args, "ASSEMBLY COMPLETE.  {0} WARNING(S), {1} ERROR(S)", null);
+                case "c51": return CompileC51(args, "C51 COMPILATION COMPLETE.  {0} WARNING(S),  {1} ERROR(S)");
+                case "a51": return CompileC51(args, "ASSEMBLY COMPLETE.  {0} WARNING(S), {1} ERROR(S)");
                 case "armcc": return CompileArm(args, false);
                 case "armasm": return CompileArm(args, true);
                 case "lx51": return LinkC51(args);
@@ -83,14 +85,14 @@ namespace Keil
             string arguments = cmd.Groups[3].Value;
             string outFile = null, errFile = null;
             bool outToErr = false;
-            foreach (Match r in Regex.Matches(arguments, @"(?<=^|\s)([12]?)>\s*(&2|""[^""]*""|\S+)"))
+            foreach (Match r in Regex.Matches(arguments, Redirect))
             {
                 string target = r.Groups[2].Value.Trim('"');
                 if (r.Groups[1].Value == "2") errFile = target;
                 else if (target == "&2") outToErr = true;
                 else outFile = target;
             }
-            arguments = Regex.Replace(arguments, @"(?<=^|\s)([12]?)>\s*(&2|""[^""]*""|\S+)", "").Trim();
+            arguments = Regex.Replace(arguments, Redirect, "").Trim();
 
             string path = FindProgram(program);
             if (path == null)
@@ -143,14 +145,13 @@ namespace Keil
             return diags;
         }
 
-        /*C51/A51：PRINT(lst) 或 PR(lst)，OBJECT(obj) 或 C51 的 SRC(file)*/
-        private static int CompileC51(string[] args, string summary, string srcDirective)
+        /*C51/A51：PRINT(lst) 或 PR(lst)，OBJECT(obj) 或 C51 的 SRC(file)，默认源文件旁的 .obj*/
+        private static int CompileC51(string[] args, string summary)
         {
             string all = string.Join(" ", args);
             string source = args[0];
             string lst = Directive(all, "PRINT") ?? Directive(all, "PR");
-            string obj = Directive(all, "OBJECT") ?? (srcDirective == null ? null : Directive(all, srcDirective));
-            if (obj == null && srcDirective == null) obj = Path.ChangeExtension(source, ".obj");
+            string obj = Directive(all, "OBJECT") ?? Directive(all, "SRC") ?? Path.ChangeExtension(source, ".obj");
             if (!File.Exists(source))
             {
                 Console.WriteLine("*** FATAL ERROR: CANNOT OPEN SOURCE FILE " + source);
@@ -169,7 +170,7 @@ namespace Keil
             int warnings = diags.Count - errors;
             listing.Append(NL + string.Format(summary, warnings, errors) + NL);
             if (lst != null) File.WriteAllText(lst, listing.ToString());
-            if (errors == 0 && obj != null) File.WriteAllBytes(obj, File.ReadAllBytes(source));
+            if (errors == 0) File.WriteAllBytes(obj, File.ReadAllBytes(source));
             Console.Write(string.Format(summary, warnings, errors) + NL);
             return errors > 0 ? 2 : warnings > 0 ? 1 : 0;
         }

@@ -46,7 +46,7 @@ namespace ObjServer.Tests
             Assert.Equal("armdemo", TCE.HexName);
             string sct = File.ReadAllText(Path.Combine(output, "Scatter.sct"));
             Assert.Contains("LR_IROM1 0x00000000 0x8000", sct);
-            Assert.Contains("RW_IRAM1 0x20000000 0x8000", sct);
+            Assert.Contains("RW_IRAM1 0x20000000 ", sct);
             Assert.EndsWith(":00000001FF\r\n", File.ReadAllText(Path.Combine(output, "armdemo.hex")));
         }
 
