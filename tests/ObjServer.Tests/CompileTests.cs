@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using ObjServer.code;
@@ -59,10 +58,7 @@ namespace ObjServer.Tests
             Assert.Contains("*** ERROR IN LINE 3 OF ../User/main.c: missing header", log);
             Assert.Contains("编译失败!1(Errors),1(Warnings)", log);
 
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Constant.HttpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            Constant.HttpPort = TestEnv.FreePort();
             Config.Ip = "127.0.0.1";
             OperateHttp.startListener(TCE);
             Task send = Task.Run(() => OperateHttp.SendFile(TCE));

@@ -23,10 +23,7 @@ namespace ObjServer.Tests
         public ServerFixture()
         {
             LogFile = Path.Combine(ExeDir, "log.txt");
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            Port = TestEnv.FreePort();
             CopyProgram(ExeDir);
             Directory.CreateDirectory(Path.Combine(ExeDir, "Config"));
             File.WriteAllText(Path.Combine(ExeDir, "Config/ServerConfig.ini"),
