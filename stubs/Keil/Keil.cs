@@ -14,7 +14,7 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
+using System.Threading;
 
 namespace Keil
 {
@@ -108,10 +108,11 @@ namespace Keil
             using (Stream stdout = outFile != null ? File.Create(outFile) : outToErr ? Console.OpenStandardError() : Console.OpenStandardOutput())
             using (Stream stderr = errFile != null ? File.Create(errFile) : Console.OpenStandardError())
             {
-                Task copyOut = p.StandardOutput.BaseStream.CopyToAsync(stdout);
-                Task copyErr = p.StandardError.BaseStream.CopyToAsync(stderr);
+                Thread copyErr = new Thread(() => p.StandardError.BaseStream.CopyTo(stderr));
+                copyErr.Start();
+                p.StandardOutput.BaseStream.CopyTo(stdout);
+                copyErr.Join();
                 p.WaitForExit();
-                Task.WaitAll(copyOut, copyErr);
                 return p.ExitCode;
             }
         }
