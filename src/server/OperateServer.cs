@@ -110,12 +110,15 @@ namespace ObjServer.server
         }
 
         /// <summary>
-        /// 关闭客户端的 TcpClient 和 HttpListener
+        /// 关闭客户端的 TcpClient 和 HttpListener；任务线程和接收线程都会调用，加锁依次关闭
         /// </summary>
         public static void CloseTcpClient(ClientEntity TCE)
         {
-            TCE.TcpClient.Close();
-            if (TCE.HttpListener != null) TCE.HttpListener.Close();
+            lock (TCE)
+            {
+                TCE.TcpClient.Close();
+                if (TCE.HttpListener != null) TCE.HttpListener.Close();
+            }
         }
     }
 }

@@ -7,7 +7,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using ObjServer.code;
 using ObjServer.code.utils;
+using ObjServer.server;
 using Xunit;
 
 namespace ObjServer.Tests
@@ -161,6 +163,35 @@ namespace ObjServer.Tests
                 Assert.DoesNotContain("[IsFileCompile]", added);
                 Assert.DoesNotContain("Timed out", added);
             }
+        }
+
+        [Fact]
+        public void ClosingFromTwoThreadsAtOnceThrowsNothing()
+        {
+            Config.Ip = "127.0.0.1";
+            Constant.HttpPort = TestEnv.FreePort();
+            TcpListener peer = new TcpListener(IPAddress.Loopback, 0);
+            peer.Start();
+            int thrown = 0;
+            for (int i = 0; i < 50; i++)
+            {
+                ClientEntity TCE = new ClientEntity { Name = "127.0.0.1:" + i, TcpClient = new TcpClient("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port) };
+                OperateHttp.startListener(TCE);
+                Barrier barrier = new Barrier(2);
+                ThreadStart close = () =>
+                {
+                    barrier.SignalAndWait();
+                    try { OperateServer.CloseTcpClient(TCE); }
+                    catch (Exception) { Interlocked.Increment(ref thrown); }
+                };
+                Thread other = new Thread(close);
+                other.Start();
+                close();
+                other.Join();
+                peer.AcceptTcpClient().Close();
+            }
+            peer.Stop();
+            Assert.Equal(0, thrown);
         }
 
         [Fact]
