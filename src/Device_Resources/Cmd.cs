@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace Device_Resources
@@ -53,8 +54,12 @@ namespace Device_Resources
             proc.Start();
             proc.StandardInput.WriteLine(cmd); /*执行cmd命令*/
             proc.StandardInput.WriteLine("exit");
+            String error = "";
+            Thread readError = new Thread(() => error = proc.StandardError.ReadToEnd());/*错误输出另起线程读，两个管道同时读空，子进程不会写满一个而卡住*/
+            readError.Start();
             String output = proc.StandardOutput.ReadToEnd();/*获取执行之后的命令结果*/
-            output = proc.StandardError.ReadToEnd();
+            readError.Join();
+            output += error;/*命令结果之后是错误信息*/
             proc.WaitForExit();
             proc.Close();
             return output;
@@ -94,6 +99,7 @@ namespace Device_Resources
                 bRes = true;
                 break;
             }
+            foreach (Process p in processName) p.Dispose();
             return bRes;
         }
         /// <summary>
@@ -146,12 +152,13 @@ namespace Device_Resources
                     process.StartInfo.FileName = path;
                     process.StartInfo.Arguments = arg;
                     process.Start();
+                    process.Dispose();
                 }
             }/*程序启动失败*/
             catch (Exception ex)
             {
                 /*异常*/
-                res = name;
+                res = ex.Message;
                 return false;
             }
             return true;

@@ -14,21 +14,22 @@ namespace ObjServer.code.utils
         /// </summary>
         /// <param name="FileDepositPath">文件存放路径</param>
         /// <param name="fileDelectTime">设定文件删除时间</param>
-        public static void FileDelect(string FileDepositPath, double fileDelectTime)
+        /// <param name="isRoot">是否为存放根目录，根目录本身不删除</param>
+        public static void FileDelect(string FileDepositPath, double fileDelectTime, bool isRoot = true)
         {
             string[] folderArray = System.IO.Directory.GetDirectories(FileDepositPath);
             string[] fileArray = System.IO.Directory.GetFiles(FileDepositPath);
             int arrayLength = 0;
-            // A folder is removed only if it is already empty on entry. A folder emptied during
-            // this pass stays until the next call.
-            if (folderArray.Length == 0 && fileArray.Length == 0) Directory.Delete(FileDepositPath);
+            // A folder below the root is removed only if it is already empty on entry. A folder
+            // emptied during this pass stays until the next call. The root itself is kept.
+            if (!isRoot && folderArray.Length == 0 && fileArray.Length == 0) Directory.Delete(FileDepositPath);
 
             if (folderArray != null && folderArray.Length > 0)
             {
                 arrayLength = folderArray.Length;
                 for (int i = 0; i < arrayLength; i++)
                 {
-                    FileDelect(folderArray[i], fileDelectTime);
+                    FileDelect(folderArray[i], fileDelectTime, false);
                 }
             }
 

@@ -19,7 +19,7 @@ namespace ObjServer.code.utils
             // fInUse reads inverted: false means the current port was found among the listeners
             // and the search must move on.
             bool fInUse = true;
-            Mutex mutexLock = new Mutex(false, "Global/" + PortReleaseGuid);
+            Mutex mutexLock = new Mutex(false, "Global\\" + PortReleaseGuid);
             mutexLock.WaitOne();
             try
             {
@@ -55,6 +55,7 @@ namespace ObjServer.code.utils
             finally
             {
                 mutexLock.ReleaseMutex();
+                mutexLock.Dispose();
             }
         }
     }

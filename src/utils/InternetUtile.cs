@@ -21,7 +21,7 @@ namespace ObjServer.code.utils
         {
             List<string> ips = new List<string>();
             Cmd mCmd = new Cmd();
-            string[] strRead = mCmd.RunCmd("ipconfig 1>&2").Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] strRead = mCmd.RunCmd("ipconfig").Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < strRead.Length; i++)
             {
                 string ss = strRead[i].Trim();

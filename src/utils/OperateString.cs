@@ -227,10 +227,9 @@ namespace ObjServer.code.utils
         {
             if (string.IsNullOrEmpty(s)) return null;
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            // Splitting with a char array splits on any single '^', '&' or '*', so the header part
-            // ends at the first of those characters. Header keys and values must not contain them.
-            // Example: "a=1;b^&*&^body" gives {a: "1", b: null}.
-            string head = s.Split("^&*&^".ToCharArray())[0];
+            // The header part ends at the separator "^&*&^"; a single '^', '&' or '*' stays in a
+            // value. Example: "a=1;b^&*&^body" gives {a: "1", b: null}.
+            string head = s.Split(new[] { "^&*&^" }, System.StringSplitOptions.None)[0];
             List<string> list = new List<string>(head.Split(';'));
             foreach (string item in list)
             {
@@ -266,9 +265,8 @@ namespace ObjServer.code.utils
 
         /// <summary>
         /// Headers are written as key=value, or as the key alone for a null value, joined by ';'.
-        /// The separator and msg follow, and getByte frames the text. heads must be null or
-        /// non-empty, because with an empty dictionary the trailing-';' removal runs on an empty
-        /// builder and throws.
+        /// The separator and msg follow, and getByte frames the text. Null or empty heads give
+        /// no header text.
         /// </summary>
         public static byte[] splicing(Dictionary<string, string> heads, string msg, byte type)
         {
@@ -287,7 +285,7 @@ namespace ObjServer.code.utils
                     }
 
                 }
-                sb.Remove(sb.Length - 1, 1);
+                if (sb.Length > 0) sb.Remove(sb.Length - 1, 1);
             }
             sb.Append("^&*&^" + msg);
 

@@ -18,13 +18,14 @@ namespace ObjServer.code.utils
         {
             try
             {
-                // An empty path does nothing. If serialization fails, the error is ignored and
-                // whatever was already written stays in the file.
+                // An empty path does nothing. The object is serialized in memory first, so if
+                // serialization fails the error is ignored and the file keeps its old content.
                 if (string.IsNullOrEmpty(filePath)) return;
-                using (FileStream fs = File.Create(filePath))
+                using (MemoryStream ms = new MemoryStream())
                 {
                     BinaryFormatter bf = new BinaryFormatter();
-                    bf.Serialize(fs, userConfig);
+                    bf.Serialize(ms, userConfig);
+                    File.WriteAllBytes(filePath, ms.ToArray());
                 }
             }
             catch (Exception)

@@ -27,6 +27,8 @@ namespace Keil
         public static int Main(string[] args)
         {
             string name = Path.GetFileNameWithoutExtension(typeof(Program).Assembly.Location).ToLower();
+            //Windows 的工具认反斜杠路径
+            args = args.Select(a => a.Replace('\\', '/')).ToArray();
             switch (name)
             {
                 case "cmd": return RunCmd();
@@ -199,7 +201,11 @@ namespace Keil
             for (int i = 0; i < lines.Length; i++)
                 listing.Append(string.Format("{0,6}  {1}", i + 1, lines[i]) + NL);
             foreach (Tuple<int, bool, string> d in diags)
+            {
                 listing.Append((d.Item2 ? "E " : "W ") + source + "(" + d.Item1 + "): " + (d.Item2 ? "error: " : "warning: ") + d.Item3 + NL);
+                //每条诊断也写到错误输出，格式同真实的编译器
+                Console.Error.Write("\"" + source + "\", line " + d.Item1 + ": " + (d.Item2 ? "Error: " : "Warning: ") + d.Item3 + NL);
+            }
             int errors = diags.Count(d => d.Item2);
             if (lst != null) File.WriteAllText(lst, listing.ToString());
             if (diags.Count > 0)

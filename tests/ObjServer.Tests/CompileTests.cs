@@ -47,6 +47,16 @@ namespace ObjServer.Tests
             Assert.Contains("LR_IROM1 0x00000000 0x8000", sct);
             Assert.Contains("RW_IRAM1 0x20000000 ", sct);
             Assert.EndsWith(":00000001FF\r\n", File.ReadAllText(Path.Combine(output, "armdemo.hex")));
+
+            //列表文件不在 List 目录时，从编译器的错误输出数警告
+            TCE = Compile("armproj", 3, dir =>
+            {
+                string uvprojx = Path.Combine(dir, "Project/armdemo.uvprojx");
+                File.WriteAllText(uvprojx, File.ReadAllText(uvprojx).Replace("../List/", "../Listings/"));
+                File.AppendAllText(Path.Combine(dir, "User/main.c"), "#warning check clock\n");
+            });
+            Assert.True(TCE.CompileState);
+            Assert.Contains("编译成功！！0(Errors),1(Warnings)", File.ReadAllText(Path.Combine(deposit, "127.0.0.1/3/armproj/log.txt")));
         }
 
         [Fact]
@@ -69,6 +79,20 @@ namespace ObjServer.Tests
             }
             send.Wait();
             TCE.HttpListener.Close();
+
+            //工具目录里缺汇编器或链接器
+            string tools = TestEnv.NewTempDir();
+            Config.C51CompileCMDPath = tools;
+            foreach (string tool in new[] { "C51.exe", "LX51.exe", "Ohx51.exe" })
+                File.Copy(Path.Combine(TestEnv.StubsBin, tool), Path.Combine(tools, tool));
+            Assert.False(Compile("c51proj", 4, dir =>
+            {
+                File.WriteAllText(Path.Combine(dir, "User/startup.a51"), "END\n");
+                string cfg = Path.Combine(dir, "compilecfg.ini");
+                File.WriteAllText(cfg, File.ReadAllText(cfg).Replace("]", ",{\"FilePath\":\"../User/startup.a51\"}]"));
+            }).CompileState);
+            File.Delete(Path.Combine(tools, "LX51.exe"));
+            Assert.False(Compile("c51proj", 5).CompileState);
         }
 
         [Fact]

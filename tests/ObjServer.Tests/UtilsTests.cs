@@ -55,6 +55,11 @@ namespace ObjServer.Tests
             Assert.False(File.Exists(old));
             Assert.True(File.Exists(fresh));
             Assert.False(Directory.Exists(empty));
+
+            //存放根目录空了也保留
+            File.Delete(fresh);
+            FileAging.FileDelect(dir, 600);
+            Assert.True(Directory.Exists(dir));
         }
 
         [Fact]
@@ -72,6 +77,9 @@ namespace ObjServer.Tests
         {
             string file = Path.Combine(dir, "obj.bin");
             Serialization.classToFile(file, new List<string> { "a", "b" });
+            Assert.Equal(new List<string> { "a", "b" }, Serialization.fileToClass(file));
+            //序列化中途失败，文件保留原内容
+            Serialization.classToFile(file, new List<object> { "c", this });
             Assert.Equal(new List<string> { "a", "b" }, Serialization.fileToClass(file));
 
             string missing = Path.Combine(dir, "missing.bin");

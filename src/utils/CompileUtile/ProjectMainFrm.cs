@@ -73,6 +73,7 @@ namespace ObjServer.code.utils.CompileUtile
 
             keilMsglist = compileCoufig.keilMsglist;
             logPath = m_projPath + "\\log.txt";
+            if (File.Exists(logPath)) File.Delete(logPath);
 
             if (!File.Exists(m_projPath + "/compilecfg.ini"))
             {
@@ -124,7 +125,7 @@ namespace ObjServer.code.utils.CompileUtile
             string include = "";
             string filepath = "";
 
-            string cgenfile = findFileToSuffixName(cgenfilePath, "cgen").ToString();
+            string cgenfile = findFileToSuffixName(cgenfilePath, "cgen")?.ToString();
             TCE.HexName = Path.GetFileNameWithoutExtension(cgenfile);
             string appPath = Application.StartupPath;
             string logPath = cgenfilePath+"\\log.txt";
@@ -657,6 +658,7 @@ namespace ObjServer.code.utils.CompileUtile
                             OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, "[CompileFunc]");
                             OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, ex);
                             TCE.CompileState = false;
+                            isValid = false;
                         }
 
                         #endregion
@@ -667,6 +669,7 @@ namespace ObjServer.code.utils.CompileUtile
                         OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, "[CompileFunc]");
                         OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, ex);
                         TCE.CompileState = false;
+                        isValid = false;
                     }
                     finally
                     {
@@ -823,6 +826,7 @@ namespace ObjServer.code.utils.CompileUtile
 
                     operateLog(logPath, "编译失败！\r\n", TCE);
                     TCE.CompileState = false;
+                    isValid = false;
                 }
                 finally
                 {
@@ -873,6 +877,7 @@ namespace ObjServer.code.utils.CompileUtile
                                 {
                                     errsnum++;
                                     TCE.CompileState = false;
+                                    isValid = false;
                                 }
                                 else if (logcontent[p].Contains(" WARNING ") && logcontent[p].Contains(":"))
                                 {
@@ -894,13 +899,14 @@ namespace ObjServer.code.utils.CompileUtile
                         OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, "[CompileFunc]");
                         OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, ex);
                         TCE.CompileState = false;
+                        isValid = false;
                     }
 
 
 
                 }
-
-
+                //链接失败
+                if (!isValid) return false;
 
 
             }
@@ -1131,9 +1137,7 @@ namespace ObjServer.code.utils.CompileUtile
                             makeLstPara = " ";
                             makeObjCmdPara = " \"" + temp + "\"";
 
-                            makeLstCmdPara = " 2> \"" + objpathFromKeil + "\\1.txt\"";
-
-                            makeLstCmdPara = baseCmdstr + cmdfileStr + CmdPara + IncludeDir + IncludePath + cmdpara + makeLstPara + makeObjCmdPara + makeLstCmdPara;
+                            makeLstCmdPara = baseCmdstr + cmdfileStr + CmdPara + IncludeDir + IncludePath + cmdpara + makeLstPara + makeObjCmdPara;
 
                         }
                         else
@@ -1152,12 +1156,10 @@ namespace ObjServer.code.utils.CompileUtile
                             makeLstPara = " ";
                             makeObjCmdPara = " \"" + temp + "\"";
 
-                            makeLstCmdPara = " 2> \"" + objpathFromKeil + "\\1.txt\"";
-
-                            makeLstCmdPara = baseCmdstr + cmdfileStr + CmdPara + IncludeDir + IncludePath + cmdpara + makeLstPara + makeObjCmdPara + makeLstCmdPara;
+                            makeLstCmdPara = baseCmdstr + cmdfileStr + CmdPara + IncludeDir + IncludePath + cmdpara + makeLstPara + makeObjCmdPara;
 
                         }
-                        UseCompileCmd(Keil_CProjectPath, makeLstCmdPara);
+                        UseCompileCmd(Keil_CProjectPath, makeLstCmdPara, errFile: objpathFromKeil + "\\1.txt");
 
                     }
 
@@ -1202,6 +1204,7 @@ namespace ObjServer.code.utils.CompileUtile
                     OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, "[CompileFunc]");
                     OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, ex);
                     TCE.CompileState = false;
+                    isValid = false;
                 }
 
 
@@ -1220,29 +1223,55 @@ namespace ObjServer.code.utils.CompileUtile
         }
 
         /// <summary> 
-        /// 执行编译命令
+        /// 执行编译命令：不经过命令解释器，直接启动编译器，其余内容原样作为它的参数
         /// </summary>
         /// <param name="Keil_CProjectPath">命令执行目录</param>
-        /// <param name="finaPara">命令内容</param> 
-        public string UseCompileCmd(string Keil_CProjectPath, string finaPara)
+        /// <param name="finaPara">命令内容：编译器路径（可带引号）和参数</param> 
+        /// <param name="outFile">标准输出写入的文件（相对命令执行目录），空则丢弃</param>
+        /// <param name="errFile">错误输出写入的文件（相对命令执行目录），空则作为返回值</param>
+        /// <returns>没有写入文件的错误输出</returns>
+        public string UseCompileCmd(string Keil_CProjectPath, string finaPara, string outFile = null, string errFile = null)
         {
             OutPutLog.LOGI(LogType.TXT_DEBUG_LOG, "[CompileFunc]:finaPara = " + finaPara);
-            string diskStr = Keil_CProjectPath.Split(new char[] { ':' })[0] + ":  &&";//盘符
-
-            string Cdstr = "cd \"" + Keil_CProjectPath + "\"&& ";
+            Match program = Regex.Match(finaPara, @"^\s*(?:""([^""]*)""|(\S+))(.*)$", RegexOptions.Singleline);//编译器和参数
 
             string outresult = "";
             try
             {
-                Cmd runbat = new Cmd();
-                outresult = runbat.RunCmd(diskStr + Cdstr + finaPara);//执行命令
-
+                ProcessStartInfo pi = new ProcessStartInfo((program.Groups[1].Value + program.Groups[2].Value).Trim(), program.Groups[3].Value);
+                pi.WorkingDirectory = Keil_CProjectPath;
+                pi.CreateNoWindow = true;
+                pi.UseShellExecute = false;
+                pi.RedirectStandardOutput = true;
+                pi.RedirectStandardError = true;
+                using (Process proc = Process.Start(pi))//执行命令
+                {
+                    //两个输出同时读，子进程不会写满一个管道而卡住
+                    Thread readError = new Thread(() => outresult = saveOutput(proc.StandardError, Keil_CProjectPath, errFile));
+                    readError.Start();
+                    saveOutput(proc.StandardOutput, Keil_CProjectPath, outFile);
+                    readError.Join();
+                    proc.WaitForExit();
+                }
             }
             catch (Exception ex)
             {
                 throw ex;
             }
             return outresult;
+        }
+
+        /// <summary>
+        /// 读完程序的一个输出：给了文件就原样写入文件，返回空串；否则返回读到的内容
+        /// </summary>
+        private static string saveOutput(StreamReader output, string dir, string file)
+        {
+            if (string.IsNullOrEmpty(file)) return output.ReadToEnd();
+            using (FileStream fs = File.Create(Path.Combine(dir, file)))
+            {
+                output.BaseStream.CopyTo(fs);
+            }
+            return "";
         }
         private bool LinkObjs(RemoteCompileCoufig compileCoufig) 
         {
@@ -1324,7 +1353,7 @@ namespace ObjServer.code.utils.CompileUtile
                                 if (otherobj.Length > 0)
                                 {
                                     if (compileCoufig.isARMProject == COMPILETYPE.C51)
-                                        b = b + ",\"" + compileCoufig.m_externalLib + "\"";
+                                        foreach (string string_obj in otherobj) b = b + ",\"" + string_obj + "\"";
                                     else
                                     {
                                         //如果是SingleChip,不使用outputfilepath.但添加外部使用obj
@@ -1436,10 +1465,10 @@ namespace ObjServer.code.utils.CompileUtile
                     makeLstPara = " " + MemoryLayoutStr;
                     makeLstCmdPara = " " + Segmentsstr;
 
-                    makeObjCmdPara = @" 1> """ + objpathFromKeil + "\\" + hexnameFromKeil + ".txt" + @"""";
+                    makeObjCmdPara = objpathFromKeil + "\\" + hexnameFromKeil + ".txt";
 
-                    makeLstCmdPara = baseCmdstr + cmdfileStr + CmdPara + IncludeDir + IncludePath + cmdpara + makeLstPara + makeLstCmdPara + makeObjCmdPara;
-                    string restr = UseCompileCmd(Keil_CProjectPath, makeLstCmdPara);
+                    makeLstCmdPara = baseCmdstr + cmdfileStr + CmdPara + IncludeDir + IncludePath + cmdpara + makeLstPara + makeLstCmdPara;
+                    string restr = UseCompileCmd(Keil_CProjectPath, makeLstCmdPara, outFile: makeObjCmdPara);
                     baseCmdstr = " \"" + compilecmdpath + "\\Ohx51.exe \"";
                     cmdfileStr = " "+"\"" + objpathFromKeil + hexnameFromKeil + "\"";
                     CmdPara = @" HEXFILE(""" + objpathFromKeil + "\\" + hexnameFromKeil + @".hex"")";
@@ -1458,6 +1487,7 @@ namespace ObjServer.code.utils.CompileUtile
                     OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, "[LinkObjs]");
                     OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, ex);
                     TCE.CompileState = false;
+                    return false;
                 }
             }
             else
@@ -1475,10 +1505,10 @@ namespace ObjServer.code.utils.CompileUtile
                     IncludePath = " --list \"" + objpathFromKeil + hexnameFromKeil + ".map\"";
                     cmdpara = " -o \"" + objpathFromKeil + hexnameFromKeil + ".axf\"";
 
-                    makeLstPara = @" 2> """ + objpathFromKeil + hexnameFromKeil + @".txt" + @"""";
+                    makeLstPara = objpathFromKeil + hexnameFromKeil + @".txt";
 
-                    makeLstCmdPara = baseCmdstr + cmdfileStr + CmdPara + IncludeDir + IncludePath + cmdpara + makeLstPara;
-                    string restr = UseCompileCmd(Keil_CProjectPath, makeLstCmdPara);
+                    makeLstCmdPara = baseCmdstr + cmdfileStr + CmdPara + IncludeDir + IncludePath + cmdpara;
+                    string restr = UseCompileCmd(Keil_CProjectPath, makeLstCmdPara, errFile: makeLstPara);
 
                     string result = File.ReadAllText(outputobjFile + "\\" + hexnameFromKeil + ".txt");
 
@@ -1526,6 +1556,7 @@ namespace ObjServer.code.utils.CompileUtile
                     OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, "[LinkObjs]");
                     OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, ex);
                     TCE.CompileState = false;
+                    return false;
                 }
             }
             #region 读取编译文件
@@ -1605,6 +1636,7 @@ namespace ObjServer.code.utils.CompileUtile
                 {
                     operateLog(logPath, "compile Error!", TCE);
                     TCE.CompileState = false;
+                    return false;
                 }
 
 
@@ -1614,6 +1646,7 @@ namespace ObjServer.code.utils.CompileUtile
             {
                 operateLog(logPath, DateTime.Now.ToString() + ":编译完成！\n", TCE);
                 TCE.CompileState = false;
+                return false;
             }
 
             #endregion 读取编译文件
@@ -1846,7 +1879,8 @@ namespace ObjServer.code.utils.CompileUtile
                                 {
                                     if (z - 1 > -1)
                                     {
-                                        waringNumber = int.Parse(array[z - 1]);
+                                        //前一项不是数目时，这一行本身就是一条警告
+                                        if (!int.TryParse(array[z - 1], out waringNumber)) waringNumber = 1;
                                     }
                                     else
                                         waringNumber = 1;
@@ -1855,7 +1889,7 @@ namespace ObjServer.code.utils.CompileUtile
                                 {
                                     if (z - 1 > -1)
                                     {
-                                        errorsNumber = int.Parse(array[z - 1]);
+                                        if (!int.TryParse(array[z - 1], out errorsNumber)) errorsNumber = 1;
                                     }
                                     else
                                         errorsNumber = 1;
@@ -2071,6 +2105,7 @@ namespace ObjServer.code.utils.CompileUtile
                                 }
                                 catch (Exception ex)
                                 {
+                                    OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, ex);
                                 }
                             }
                             pathvalue = Path.GetDirectoryName(keilfile) + "\\" + listpath;
@@ -2082,6 +2117,7 @@ namespace ObjServer.code.utils.CompileUtile
                                 }
                                 catch (Exception ex)
                                 {
+                                    OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, ex);
                                 }
                             }
                         }
@@ -2092,7 +2128,8 @@ namespace ObjServer.code.utils.CompileUtile
             }
             catch (Exception ex)
             {
-
+                OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, "[GetPathFromKeilFile]");
+                OutPutLog.LOGE(LogType.TXT_DEBUG_LOG, ex);
             }
             finally
             {
@@ -2662,7 +2699,7 @@ namespace ObjServer.code.utils.CompileUtile
             }
             catch (Exception ex)
             {
-                return t_Compilecfg;
+                return null;
             }
 
             return t_Compilecfg;
