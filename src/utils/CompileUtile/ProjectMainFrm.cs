@@ -38,7 +38,7 @@ namespace ObjServer.code.utils.CompileUtile
         private string listpathFromKeil = "";
         private string objpathFromKeil = "";
         private string hexnameFromKeil = "";
-        private string icna = "";
+        private string icNameFromKeil = "";
 
         public void CompileFunc(ObjServer.server.ClientEntity clientEntity,CancellationTokenSource CTS)
         {
@@ -91,7 +91,7 @@ namespace ObjServer.code.utils.CompileUtile
             {
                 Keil_CProjectPath = keilfile.DirectoryName;
 
-                GetPathFromKeilFile(keilfile.FullName, out listpathFromKeil, out objpathFromKeil, out hexnameFromKeil, out icna);
+                GetPathFromKeilFile(keilfile.FullName, out listpathFromKeil, out objpathFromKeil, out hexnameFromKeil, out icNameFromKeil);
                 TCE.HexName = hexnameFromKeil;
 
             }
@@ -836,17 +836,15 @@ namespace ObjServer.code.utils.CompileUtile
                 batContent = m_projPath + "\\Output\\" + Path.GetFileNameWithoutExtension(cgenfile) + ".txt";
                 if (File.Exists(batContent))
                 {
-                    string path = "";
-                    path = batContent;
                     bool isvalid = false;
                     int errsnum = 0;
                     try
                     {
 
 
-                        Encoding encoding = GetFileType(path);
+                        Encoding encoding = GetFileType(batContent);
 
-                        string[] logcontent = File.ReadAllLines(path, encoding);
+                        string[] logcontent = File.ReadAllLines(batContent, encoding);
                         for (int p = 0; p < logcontent.Length; p++)
                         {
 
@@ -1168,7 +1166,7 @@ namespace ObjServer.code.utils.CompileUtile
                     int errorsOfFile = 0;
                     int warningsOfFile = 0;
 
-                    string logteFilePath = m_projPath + "\\List\\" + fileWithoutSufix + ".lst";
+                    string lstFilePath = m_projPath + "\\List\\" + fileWithoutSufix + ".lst";
                     if (fileinfo.Name.EndsWith(".A51", StringComparison.OrdinalIgnoreCase)
                         || fileinfo.Name.EndsWith(".s", StringComparison.OrdinalIgnoreCase)
                         )
@@ -1178,19 +1176,19 @@ namespace ObjServer.code.utils.CompileUtile
                     Thread.Sleep(10);
                     if (compileCoufig.isARMProject == COMPILETYPE.C51)
                     {
-                        if (!CheckC51CompileResult(i, logteFilePath, out errorsOfFile, out warningsOfFile))
+                        if (!CheckC51CompileResult(i, lstFilePath, out errorsOfFile, out warningsOfFile))
                             isValid = false;
 
                     }
                     else
                     {
-                        FileInfo testExist = new FileInfo(logteFilePath);
-                        if (!File.Exists(logteFilePath) || testExist.Length <= 0)
+                        FileInfo testExist = new FileInfo(lstFilePath);
+                        if (!File.Exists(lstFilePath) || testExist.Length <= 0)
                         {
-                            logteFilePath = objDirPath + "1.txt";
+                            lstFilePath = objDirPath + "1.txt";
 
                         }
-                        if (!CheckARMCompileResult(i, logteFilePath, out errorsOfFile, out warningsOfFile))
+                        if (!CheckARMCompileResult(i, lstFilePath, out errorsOfFile, out warningsOfFile))
                             isValid = false;
 
                     }
@@ -1561,11 +1559,9 @@ namespace ObjServer.code.utils.CompileUtile
             }
             #region 读取编译文件
 
-            string batContent = outputobjFile + hexnameFromKeil + ".txt";
-            if (File.Exists(batContent))
+            string linkLogPath = outputobjFile + hexnameFromKeil + ".txt";
+            if (File.Exists(linkLogPath))
             {
-                string path = "";
-                path = batContent;
                 bool isvalid = false;
                 int errsnum = 0;
                 int warningsnum = 0;
@@ -1573,9 +1569,9 @@ namespace ObjServer.code.utils.CompileUtile
                 {
 
 
-                    Encoding encoding = GetFileType(path);
+                    Encoding encoding = GetFileType(linkLogPath);
 
-                    string[] logcontent = File.ReadAllLines(path, encoding);
+                    string[] logcontent = File.ReadAllLines(linkLogPath, encoding);
                     for (int p = 0; p < logcontent.Length; p++)
                     {
 
@@ -1860,8 +1856,8 @@ namespace ObjServer.code.utils.CompileUtile
 
 
                 string[] logconntent = File.ReadAllLines(lstpath, encoding);
-                string logteFile = Path.GetExtension(lstpath);
-                if (logteFile.Equals(".txt"))
+                string lstExtension = Path.GetExtension(lstpath);
+                if (lstExtension.Equals(".txt"))
                 {
                     int waringNumber = -1;
                     int errorsNumber = -1;
