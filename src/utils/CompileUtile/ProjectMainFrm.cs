@@ -85,7 +85,7 @@ namespace ObjServer.code.utils.CompileUtile
             operateLog(logPath, "开始编译\r\n", TCE);
 
 
-            string keilsuffix = compileCoufig.isARMProject == COMPILETYPE.C51 ? "uvproj" : "uvprojx"; 
+            string keilsuffix = compileCoufig.isARMProject == COMPILETYPE.C51 ? RemoteCompileConst.KeilC51Suffix : RemoteCompileConst.KeilARMSuffix; 
             FileInfo keilfile = findFileToSuffixName(m_projPath, keilsuffix);
             if (null != keilfile)
             {
@@ -1404,8 +1404,8 @@ namespace ObjServer.code.utils.CompileUtile
                         {
                             Directory.CreateDirectory(m_projPath + "\\Output\\");
                         }
-                        CreateSctFile(compileCoufig, m_projPath + "\\Output\\" + "Scatter.sct");
-                        sctfile = objpathFromKeil + "Scatter.sct";
+                        CreateSctFile(compileCoufig, m_projPath + "\\Output\\" + RemoteCompileConst.SCTFILE);
+                        sctfile = objpathFromKeil + RemoteCompileConst.SCTFILE;
                     }
                     else
                     {
