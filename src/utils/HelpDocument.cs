@@ -16,7 +16,7 @@ namespace ObjServer.code.utils
         /// </summary>   
         public static bool openCloudCompilationHelpDocument()
         {
-            string path = Application.StartupPath.ToString() + "\\Help\\" + "云编译说明文档" + ".pdf";
+            string path = Application.StartupPath + "\\Help\\" + "云编译说明文档" + ".pdf";
             if (!File.Exists(path))
             {
                 // When the file is absent, returns false without touching the earlier viewer.

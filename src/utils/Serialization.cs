@@ -52,11 +52,9 @@ namespace ObjServer.code.utils
                 // An empty file returns null before any deserializing.
                 if (fs.Length == 0) return null;
                 BinaryFormatter bf = new BinaryFormatter();
-                Object obj = new Object();
                 try
                 {
-                    obj = bf.Deserialize(fs);
-                    return obj;
+                    return bf.Deserialize(fs);
                 }
                 catch(Exception)
                 {

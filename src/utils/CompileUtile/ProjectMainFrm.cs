@@ -127,7 +127,6 @@ namespace ObjServer.code.utils.CompileUtile
 
             string cgenfile = findFileToSuffixName(cgenfilePath, "cgen")?.ToString();
             TCE.HexName = Path.GetFileNameWithoutExtension(cgenfile);
-            string appPath = Application.StartupPath;
             string logPath = cgenfilePath+"\\log.txt";
             if (File.Exists(logPath)) File.Delete(logPath);
             //解析配置文件
@@ -701,10 +700,10 @@ namespace ObjServer.code.utils.CompileUtile
                 finalpara = " \"" + Path.GetFileNameWithoutExtension(cgenfile) + "\"";
 
 
-                pi.FileName = AppDomain.CurrentDomain.BaseDirectory.ToString();
+                pi.FileName = AppDomain.CurrentDomain.BaseDirectory;
                 if (pi.FileName.EndsWith("\\"))
-                    pi.FileName = AppDomain.CurrentDomain.BaseDirectory.ToString() + "link.bat";
-                else pi.FileName = AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + "link.bat";
+                    pi.FileName = AppDomain.CurrentDomain.BaseDirectory + "link.bat";
+                else pi.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\" + "link.bat";
 
                 pi.Arguments = "\"" + outputobjpath + "\"" + finalpara + " ";
                 pi.Arguments = pi.Arguments + " \"" + compileCoufig.CompileCMDPath + "\"";
@@ -836,7 +835,6 @@ namespace ObjServer.code.utils.CompileUtile
                 batContent = m_projPath + "\\Output\\" + Path.GetFileNameWithoutExtension(cgenfile) + ".txt";
                 if (File.Exists(batContent))
                 {
-                    bool isvalid = false;
                     int errsnum = 0;
                     try
                     {
@@ -1026,7 +1024,6 @@ namespace ObjServer.code.utils.CompileUtile
 
                 try
                 {
-                    bool isObjvalid = false;
                     string temp = compileCoufig.sourceFileMsg[i].FilePath;
                     FileInfo fileinfo = new FileInfo(temp);
                     //编译生成的文件名称
@@ -1495,9 +1492,7 @@ namespace ObjServer.code.utils.CompileUtile
                     operateLog(logPath, "\nLinking ... \n" + b + "\n", TCE);
                     baseCmdstr = " \"" + compilecmdpath + "\\armlink.exe\" --cpu=Cortex-M0+ ";
                     cmdfileStr = " " + b;
-                    string strTemp = "";
-                    strTemp = "   --any_contingency --strict --summary_stderr --info summarysizes --map --xref --callgraph --symbols --info sizes --info totals --info unused --info veneers ";
-                    CmdPara = strTemp + " --scatter=\"" + sctfile + "\"";
+                    CmdPara = "   --any_contingency --strict --summary_stderr --info summarysizes --map --xref --callgraph --symbols --info sizes --info totals --info unused --info veneers " + " --scatter=\"" + sctfile + "\"";
 
                     IncludeDir = " --libpath=\"" + Directory.GetParent(compilecmdpath) + "\\lib\"";
                     IncludePath = " --list \"" + objpathFromKeil + hexnameFromKeil + ".map\"";
@@ -1562,7 +1557,6 @@ namespace ObjServer.code.utils.CompileUtile
             string linkLogPath = outputobjFile + hexnameFromKeil + ".txt";
             if (File.Exists(linkLogPath))
             {
-                bool isvalid = false;
                 int errsnum = 0;
                 int warningsnum = 0;
                 try
@@ -1949,10 +1943,10 @@ namespace ObjServer.code.utils.CompileUtile
         public bool compileAction(ProcessStartInfo pi, Process proc, string parameter)
         {
             pi.Arguments = parameter;
-            pi.FileName = AppDomain.CurrentDomain.BaseDirectory.ToString();
+            pi.FileName = AppDomain.CurrentDomain.BaseDirectory;
             if (pi.FileName.EndsWith("\\"))
-                pi.FileName = AppDomain.CurrentDomain.BaseDirectory.ToString() + "compile.bat";
-            else pi.FileName = AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\" + "compile.bat";
+                pi.FileName = AppDomain.CurrentDomain.BaseDirectory + "compile.bat";
+            else pi.FileName = AppDomain.CurrentDomain.BaseDirectory + "\\" + "compile.bat";
             proc.StartInfo = pi;
             try
             {
@@ -2138,7 +2132,6 @@ namespace ObjServer.code.utils.CompileUtile
             string b = "";
 
             string slash = ".";
-            string s = "\\";
             string prefix = "..\\List\\";
             string extension = ".lst";
             string print = "PRINT(";
@@ -2157,7 +2150,6 @@ namespace ObjServer.code.utils.CompileUtile
         {
             string b = "";
             string slash = ".";
-            string s = "\\";
             string prefix = "..\\Output\\";
             if (!string.IsNullOrEmpty(objpath)) prefix = objpath;
             string extension = ".obj";
@@ -2199,8 +2191,7 @@ namespace ObjServer.code.utils.CompileUtile
                             {
                                 if (System.IO.File.Exists(strs[i]))
                                 {
-                                    str = strs[i];
-                                    return str;
+                                    return strs[i];
 
                                 }
                             }
@@ -2440,10 +2431,8 @@ namespace ObjServer.code.utils.CompileUtile
                         {
                             if (string.IsNullOrEmpty(keilMsg.bank))
                             {
-                                foreach (KeilFileMsg item in keilMsg.sourcefilelist)
+                                foreach (KeilFileMsg keilFileMsg in keilMsg.sourcefilelist)
                                 {
-                                    KeilFileMsg keilFileMsg = item;
-
                                     string filename = Path.GetFileNameWithoutExtension(keilFileMsg.FileName);
 
                                     if (tempfilename.Equals(filename))
@@ -2461,10 +2450,8 @@ namespace ObjServer.code.utils.CompileUtile
                             }
                             else
                             {
-                                foreach (KeilFileMsg item in keilMsg.sourcefilelist)
+                                foreach (KeilFileMsg keilFileMsg in keilMsg.sourcefilelist)
                                 {
-                                    KeilFileMsg keilFileMsg = item;
-
                                     string filename = Path.GetFileNameWithoutExtension(keilFileMsg.FileName);
 
                                     if (tempfilename.Equals(filename))
