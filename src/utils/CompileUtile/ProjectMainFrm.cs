@@ -2507,8 +2507,8 @@ namespace ObjServer.code.utils.CompileUtile
                 string value = "";
 
 
-                int deepnumber = -1;
-                int lastnumber = -1;
+                int startIndex = -1;
+                int endIndex = -1;
 
                 int numStart = -1;
                 int numEnd = -1;
@@ -2518,13 +2518,13 @@ namespace ObjServer.code.utils.CompileUtile
                     startstr = "<GroupName>" + item.GroupName + "</GroupName>";
                     endstr = "</Group>";
 
-                    deepnumber = text.IndexOf(startstr);
-                    if (deepnumber > -1)
+                    startIndex = text.IndexOf(startstr);
+                    if (startIndex > -1)
                     {
-                        lastnumber = text.IndexOf(endstr, deepnumber);
-                        if (lastnumber > -1)
+                        endIndex = text.IndexOf(endstr, startIndex);
+                        if (endIndex > -1)
                         {
-                            value = text.Substring(deepnumber + startstr.Length, lastnumber - deepnumber - startstr.Length);
+                            value = text.Substring(startIndex + startstr.Length, endIndex - startIndex - startstr.Length);
                             if (!string.IsNullOrEmpty(value))
                             {
                                 numStart = value.IndexOf("<GroupOption>");
@@ -2534,13 +2534,13 @@ namespace ObjServer.code.utils.CompileUtile
                                     if (numEnd > -1)
                                     {
 
-                                        deepnumber = value.IndexOf("<BankNo>");
-                                        if (deepnumber > -1 && deepnumber < numEnd)
+                                        startIndex = value.IndexOf("<BankNo>");
+                                        if (startIndex > -1 && startIndex < numEnd)
                                         {
-                                            lastnumber = value.IndexOf("</BankNo>");
-                                            if (lastnumber > -1 && lastnumber < numEnd && lastnumber - deepnumber - "<BankNo>".Length > 0)
+                                            endIndex = value.IndexOf("</BankNo>");
+                                            if (endIndex > -1 && endIndex < numEnd && endIndex - startIndex - "<BankNo>".Length > 0)
                                             {
-                                                item.bank = BankNoToBANK(value.Substring(deepnumber + "<BankNo>".Length, lastnumber - deepnumber - "<BankNo>".Length));
+                                                item.bank = BankNoToBANK(value.Substring(startIndex + "<BankNo>".Length, endIndex - startIndex - "<BankNo>".Length));
 
                                             }
                                         }
@@ -2557,13 +2557,13 @@ namespace ObjServer.code.utils.CompileUtile
                         startstr = "<FileName>" + fileitem.FileName + "</FileName>";
                         endstr = "</File>";
 
-                        deepnumber = text.IndexOf(startstr);
-                        if (deepnumber > -1)
+                        startIndex = text.IndexOf(startstr);
+                        if (startIndex > -1)
                         {
-                            lastnumber = text.IndexOf(endstr, deepnumber);
-                            if (lastnumber > -1)
+                            endIndex = text.IndexOf(endstr, startIndex);
+                            if (endIndex > -1)
                             {
-                                value = text.Substring(deepnumber + startstr.Length, lastnumber - deepnumber - startstr.Length);
+                                value = text.Substring(startIndex + startstr.Length, endIndex - startIndex - startstr.Length);
                                 if (!string.IsNullOrEmpty(value))
                                 {
                                     numStart = value.IndexOf("<FileOption>");
@@ -2578,15 +2578,15 @@ namespace ObjServer.code.utils.CompileUtile
                                             int assembleStart = value.IndexOf("<AssembleAssemblyFile>");
                                             if (generateStart > 1 && assembleStart > 1)
                                             {
-                                                lastnumber = value.IndexOf("</GenerateAssemblyFile>");
-                                                if (lastnumber > -1 && lastnumber <= numEnd && lastnumber - generateStart - "<GenerateAssemblyFile>".Length > 0)
+                                                endIndex = value.IndexOf("</GenerateAssemblyFile>");
+                                                if (endIndex > -1 && endIndex <= numEnd && endIndex - generateStart - "<GenerateAssemblyFile>".Length > 0)
                                                 {
-                                                    GenerateAssemblyFile = value.Substring(generateStart + "<GenerateAssemblyFile>".Length, lastnumber - generateStart - "<GenerateAssemblyFile>".Length);
+                                                    GenerateAssemblyFile = value.Substring(generateStart + "<GenerateAssemblyFile>".Length, endIndex - generateStart - "<GenerateAssemblyFile>".Length);
                                                 }
-                                                lastnumber = value.IndexOf("</AssembleAssemblyFile>");
-                                                if (lastnumber > -1 && lastnumber <= numEnd && lastnumber - assembleStart - "<AssembleAssemblyFile>".Length > 0)
+                                                endIndex = value.IndexOf("</AssembleAssemblyFile>");
+                                                if (endIndex > -1 && endIndex <= numEnd && endIndex - assembleStart - "<AssembleAssemblyFile>".Length > 0)
                                                 {
-                                                    AssembleAssemblyFile = value.Substring(assembleStart + "<AssembleAssemblyFile>".Length, lastnumber - assembleStart - "<AssembleAssemblyFile>".Length);
+                                                    AssembleAssemblyFile = value.Substring(assembleStart + "<AssembleAssemblyFile>".Length, endIndex - assembleStart - "<AssembleAssemblyFile>".Length);
                                                 }
                                             }
                                             if ("1".Equals(GenerateAssemblyFile) && "1".Equals(AssembleAssemblyFile))
